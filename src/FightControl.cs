@@ -146,11 +146,11 @@ public class FightControl : MonoBehaviour
         heroNum += heroAddLevel;
         for (int i = 0; i < weaponNum; i++)
         {
-            skillRoundProb = 0.06f;
-            if (i >= 1) skillRowColProb = 0.06f;
-            if (i >= 2) skillRowProb = 0.06f;
-            if (i >= 3) skillColProb = 0.06f;
-            if (i >= 4) skillXRowColProb = 0.06f;
+            if (i == 0) skillRoundProb = 0.06f;
+            if (i == 1) skillRowColProb = 0.06f;
+            if (i == 2) skillRowProb = 0.06f;
+            if (i == 3) skillColProb = 0.06f;
+            if (i == 4) skillXRowColProb = 0.06f;
             int preHeroAtk = 0;
             if (weaponLv[i] == 0) preHeroAtk = (int)Mathf.Pow(2, i);
             else preHeroAtk = (int)Mathf.Pow(2, (i + 1)) * weaponLv[i];
