@@ -45,7 +45,11 @@ public class WeaponTests
     {
         Play.Start("nowStage", 250);
         Play.Press("weaponTabButton");
-        for (int i = 0; i < 5; i++) Play.Press("buttonUnlockObj");
+        for (int i = 0; i < 5; i++)
+        {
+            Play.Press("buttonUnlockObj");
+            Assert.Equal(System.Math.Min(i + 3, 6), Play.All("weaponNameText").Count);
+        }
         Assert.Equal(new[] { "开天斧", "国王权杖", "干将剑", "莫邪剑", "死神镰刀", "暗影之刃" }, Play.Texts("weaponNameText"));
         Assert.False(Play.Shows("buttonUnlockObj") || Play.Shows("buttonUnlockBlackObj"));
         Assert.Equal(6, PlayerPrefs.GetInt("weaponNum", 0));
