@@ -157,10 +157,11 @@ public class FightTests
     {
         Play.Start("nowStage", 300);
         Hero hero = Play.All("hero(Clone)")[0].GetComponent<Hero>();
-        hero.GetType().GetField("pastPos", System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic).SetValue(hero, new Vector2(290, 100));
+        System.Reflection.FieldInfo pastPos = hero.GetType().GetField("pastPos", System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic);
+        pastPos.SetValue(hero, new Vector2(290, 100));
         Vector2 side = (Vector2)Play.Call(hero, "ChangeDir", GameObject.Find("wallRight"), new Vector2(0.8f, 0.6f));
         Assert.True(side.x < 0 && side.y > 0);
-        hero.GetType().GetField("pastPos", System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic).SetValue(hero, new Vector2(100, 290));
+        pastPos.SetValue(hero, new Vector2(100, 290));
         Vector2 top = (Vector2)Play.Call(hero, "ChangeDir", GameObject.Find("wallTop"), new Vector2(0.6f, 0.8f));
         Assert.True(top.x > 0 && top.y < 0);
         Assert.Equal(1f, top.magnitude, 4);
