@@ -830,6 +830,7 @@ public class FightControl : MonoBehaviour
     {
         if (heroAddLevel != 5 && diamondNum >= 40 * (int)Mathf.Pow(2, heroAddLevel))
             heroLvUpRedDotObj.SetActive(true);
+        else heroLvUpRedDotObj.SetActive(false);
     }
 
     //点击观看广告获得钻石

@@ -25,6 +25,15 @@ public class HeroShopTests
         Assert.False(fc.heroLvUpRedDotObj.activeSelf);
         Assert.Equal(1, PlayerPrefs.GetInt("heroAddLevel", 0));
 
+        //钻石花在别处（洗练）而不够升级时，红点隐藏
+        fc = Play.Start("diamondNum", 45, "weaponLv[0]", 5, "weaponProperty[0]", "011");
+        Assert.True(fc.heroLvUpRedDotObj.activeSelf);
+        Play.Press("weaponTabButton");
+        Play.Press("buttonLookObj");
+        Play.Press("randomAllButton");
+        Assert.Equal("35", Play.Text("diamondNumText"));
+        Assert.False(fc.heroLvUpRedDotObj.activeSelf);
+
         Play.Start("heroAddLevel", 5, "diamondNum", 5000);
         Play.Press("heroTabButton");
         Assert.Equal("英雄数量6", Play.Text("heroLvUpTitleText"));
