@@ -867,7 +867,7 @@ public class FightControl : MonoBehaviour
         DropShow(true, 60 + shopDiamondAddLevel * 20, 50, new Vector2(0, -600f), 100);
         shopDiamondAddLevel++;
         PlayerPrefs.SetInt("shopDiamondAddLevel", shopDiamondAddLevel);
-        shopBuyDateTime = (int)(((int)((DateTime.Now.ToUniversalTime().Ticks - 621355968000000000) / 10000000)));
+        shopBuyDateTime = (int)((DateTime.Now.ToUniversalTime().Ticks - 621355968000000000) / 10000000);
         PlayerPrefs.SetInt("shopBuyDateTime", shopBuyDateTime);
         shopBuyDay = DateTime.Now.Day;
         PlayerPrefs.SetInt("shopBuyDay", shopBuyDay);
@@ -977,7 +977,7 @@ public class FightControl : MonoBehaviour
         //商店冷却计时
         if(shopCanBuy == 0)
         {
-            int cooling = (int)(((int)((DateTime.Now.ToUniversalTime().Ticks - 621355968000000000) / 10000000)) - shopBuyDateTime);
+            int cooling = (int)((DateTime.Now.ToUniversalTime().Ticks - 621355968000000000) / 10000000) - shopBuyDateTime;
             if (cooling >= 30)
             {
                 shopCanBuy = 1;
