@@ -155,8 +155,8 @@ public class FightControl : MonoBehaviour
             if (weaponLv[i] == 0) preHeroAtk = (int)Mathf.Pow(2, i);
             else preHeroAtk = (int)Mathf.Pow(2, (i + 1)) * weaponLv[i];
             heroAtk += preHeroAtk;
-            int weaponTipsNum = Mathf.Min(weaponLv[i] / 5, weaponProperty[i].Length / 3);
-            for(int j = 0; j < weaponTipsNum; j++)
+            int weaponPropertyNum = Mathf.Min(weaponLv[i] / 5, weaponProperty[i].Length / 3);
+            for(int j = 0; j < weaponPropertyNum; j++)
             {
                 int weaponPropertyItem = int.Parse(weaponProperty[i].Substring(3 * j, 2));
                 //攻击加成
@@ -484,21 +484,21 @@ public class FightControl : MonoBehaviour
         }
         if (Random.Range(0.0f, 1.0f) <= skillRowColProb)
         {
-            GameObject rowColObjDR = Instantiate(rowColEffectPrefab, caster.transform.localPosition, Quaternion.identity);
-            rowColObjDR.transform.SetParent(effectArea.transform, false);
-            rowColObjDR.GetComponent<RowColEffect>().Init(this,
+            GameObject rowColObjR = Instantiate(rowColEffectPrefab, caster.transform.localPosition, Quaternion.identity);
+            rowColObjR.transform.SetParent(effectArea.transform, false);
+            rowColObjR.GetComponent<RowColEffect>().Init(this,
                 (int)(heroAtk * skillRowColHurtMultiple), skillRowColRangeMultiple, 1, 0, 450);
-            GameObject rowColObjDL = Instantiate(rowColEffectPrefab, caster.transform.localPosition, Quaternion.identity);
-            rowColObjDL.transform.SetParent(effectArea.transform, false);
-            rowColObjDL.GetComponent<RowColEffect>().Init(this,
+            GameObject rowColObjL = Instantiate(rowColEffectPrefab, caster.transform.localPosition, Quaternion.identity);
+            rowColObjL.transform.SetParent(effectArea.transform, false);
+            rowColObjL.GetComponent<RowColEffect>().Init(this,
                 (int)(heroAtk * skillRowColHurtMultiple), skillRowColRangeMultiple, -1, 0, 450);
-            GameObject rowColObjUR = Instantiate(rowColEffectPrefab, caster.transform.localPosition, Quaternion.identity);
-            rowColObjUR.transform.SetParent(effectArea.transform, false);
-            rowColObjUR.GetComponent<RowColEffect>().Init(this,
+            GameObject rowColObjU = Instantiate(rowColEffectPrefab, caster.transform.localPosition, Quaternion.identity);
+            rowColObjU.transform.SetParent(effectArea.transform, false);
+            rowColObjU.GetComponent<RowColEffect>().Init(this,
                 (int)(heroAtk * skillRowColHurtMultiple), skillRowColRangeMultiple, 0, 1, 450);
-            GameObject rowColObjUL = Instantiate(rowColEffectPrefab, caster.transform.localPosition, Quaternion.identity);
-            rowColObjUL.transform.SetParent(effectArea.transform, false);
-            rowColObjUL.GetComponent<RowColEffect>().Init(this,
+            GameObject rowColObjD = Instantiate(rowColEffectPrefab, caster.transform.localPosition, Quaternion.identity);
+            rowColObjD.transform.SetParent(effectArea.transform, false);
+            rowColObjD.GetComponent<RowColEffect>().Init(this,
                 (int)(heroAtk * skillRowColHurtMultiple), skillRowColRangeMultiple, 0, -1, 450);
         }
         if (Random.Range(0.0f, 1.0f) <= skillRowProb)
@@ -525,37 +525,37 @@ public class FightControl : MonoBehaviour
         }
         if (Random.Range(0.0f, 1.0f) <= skillXRowColProb)
         {
-            GameObject xRowColObjDR = Instantiate(xRowColEffectPrefab, caster.transform.localPosition, Quaternion.identity);
-            xRowColObjDR.transform.SetParent(effectArea.transform, false);
-            xRowColObjDR.GetComponent<XRowColEffect>().Init(this,
-                (int)(heroAtk * skillXRowColHurtMultiple), skillXRowColRangeMultiple, 1, 1, 450);
-            GameObject xRowColObjDL = Instantiate(xRowColEffectPrefab, caster.transform.localPosition, Quaternion.identity);
-            xRowColObjDL.transform.SetParent(effectArea.transform, false);
-            xRowColObjDL.GetComponent<XRowColEffect>().Init(this,
-                (int)(heroAtk * skillXRowColHurtMultiple), skillXRowColRangeMultiple, -1, 1, 450);
             GameObject xRowColObjUR = Instantiate(xRowColEffectPrefab, caster.transform.localPosition, Quaternion.identity);
             xRowColObjUR.transform.SetParent(effectArea.transform, false);
             xRowColObjUR.GetComponent<XRowColEffect>().Init(this,
-                (int)(heroAtk * skillXRowColHurtMultiple), skillXRowColRangeMultiple, -1, -1, 450);
+                (int)(heroAtk * skillXRowColHurtMultiple), skillXRowColRangeMultiple, 1, 1, 450);
             GameObject xRowColObjUL = Instantiate(xRowColEffectPrefab, caster.transform.localPosition, Quaternion.identity);
             xRowColObjUL.transform.SetParent(effectArea.transform, false);
             xRowColObjUL.GetComponent<XRowColEffect>().Init(this,
+                (int)(heroAtk * skillXRowColHurtMultiple), skillXRowColRangeMultiple, -1, 1, 450);
+            GameObject xRowColObjDL = Instantiate(xRowColEffectPrefab, caster.transform.localPosition, Quaternion.identity);
+            xRowColObjDL.transform.SetParent(effectArea.transform, false);
+            xRowColObjDL.GetComponent<XRowColEffect>().Init(this,
+                (int)(heroAtk * skillXRowColHurtMultiple), skillXRowColRangeMultiple, -1, -1, 450);
+            GameObject xRowColObjDR = Instantiate(xRowColEffectPrefab, caster.transform.localPosition, Quaternion.identity);
+            xRowColObjDR.transform.SetParent(effectArea.transform, false);
+            xRowColObjDR.GetComponent<XRowColEffect>().Init(this,
                 (int)(heroAtk * skillXRowColHurtMultiple), skillXRowColRangeMultiple, 1, -1, 450);
-            GameObject xRowColObjRU = Instantiate(xRowColEffectPrefab, caster.transform.localPosition, Quaternion.identity);
-            xRowColObjRU.transform.SetParent(effectArea.transform, false);
-            xRowColObjRU.GetComponent<XRowColEffect>().Init(this,
+            GameObject xRowColObjR = Instantiate(xRowColEffectPrefab, caster.transform.localPosition, Quaternion.identity);
+            xRowColObjR.transform.SetParent(effectArea.transform, false);
+            xRowColObjR.GetComponent<XRowColEffect>().Init(this,
                 (int)(heroAtk * skillXRowColHurtMultiple), skillXRowColRangeMultiple, 1, 0, 450);
-            GameObject xRowColObjRD = Instantiate(xRowColEffectPrefab, caster.transform.localPosition, Quaternion.identity);
-            xRowColObjRD.transform.SetParent(effectArea.transform, false);
-            xRowColObjRD.GetComponent<XRowColEffect>().Init(this,
+            GameObject xRowColObjL = Instantiate(xRowColEffectPrefab, caster.transform.localPosition, Quaternion.identity);
+            xRowColObjL.transform.SetParent(effectArea.transform, false);
+            xRowColObjL.GetComponent<XRowColEffect>().Init(this,
                 (int)(heroAtk * skillXRowColHurtMultiple), skillXRowColRangeMultiple, -1, 0, 450);
-            GameObject xRowColObjLU = Instantiate(xRowColEffectPrefab, caster.transform.localPosition, Quaternion.identity);
-            xRowColObjLU.transform.SetParent(effectArea.transform, false);
-            xRowColObjLU.GetComponent<XRowColEffect>().Init(this,
+            GameObject xRowColObjU = Instantiate(xRowColEffectPrefab, caster.transform.localPosition, Quaternion.identity);
+            xRowColObjU.transform.SetParent(effectArea.transform, false);
+            xRowColObjU.GetComponent<XRowColEffect>().Init(this,
                 (int)(heroAtk * skillXRowColHurtMultiple), skillXRowColRangeMultiple, 0, 1, 450);
-            GameObject xRowColObjLD = Instantiate(xRowColEffectPrefab, caster.transform.localPosition, Quaternion.identity);
-            xRowColObjLD.transform.SetParent(effectArea.transform, false);
-            xRowColObjLD.GetComponent<XRowColEffect>().Init(this,
+            GameObject xRowColObjD = Instantiate(xRowColEffectPrefab, caster.transform.localPosition, Quaternion.identity);
+            xRowColObjD.transform.SetParent(effectArea.transform, false);
+            xRowColObjD.GetComponent<XRowColEffect>().Init(this,
                 (int)(heroAtk * skillXRowColHurtMultiple), skillXRowColRangeMultiple, 0, -1, 450);
         }
     }
@@ -651,10 +651,10 @@ public class FightControl : MonoBehaviour
         }
         float spaceWidth = 23.0f;
         float weaponImgWidth = 200.0f;
-        float oldWeaponViewWidth = weaponView.GetComponent<RectTransform>().sizeDelta.y;
+        float oldWeaponViewHeight = weaponView.GetComponent<RectTransform>().sizeDelta.y;
         int weaponNumShow = Mathf.Min(weaponNum + 1, weaponNumMax);
         //设置武器区域尺寸
-        weaponView.GetComponent<RectTransform>().sizeDelta = new Vector2(weaponNumShow * weaponImgWidth + spaceWidth, oldWeaponViewWidth);
+        weaponView.GetComponent<RectTransform>().sizeDelta = new Vector2(weaponNumShow * weaponImgWidth + spaceWidth, oldWeaponViewHeight);
         //武器列表
         for (int i = weaponID; i < weaponNumShow; i++)
         {

@@ -25,9 +25,9 @@ public class Monster : MonoBehaviour
     }
 
     public void ShowHurtedAnim() {
-        Animator spineAnimation = monsterSpriteObj.GetComponent<Animator>();
-        if (spineAnimation != null) {
-            spineAnimation.Play(monsterHurtedAnim.name);
+        Animator monsterAnimator = monsterSpriteObj.GetComponent<Animator>();
+        if (monsterAnimator != null) {
+            monsterAnimator.Play(monsterHurtedAnim.name);
         }
     }
 

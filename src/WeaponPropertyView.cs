@@ -142,19 +142,19 @@ public class WeaponPropertyView : MonoBehaviour
     /// </summary>
     void UpdateWeaponNormalProperty()
     {
-        int weaponAOE = 0;
+        int weaponAtk = 0;
         if (weaponLv == 0)
         {
             // At level 0 the attack is 2^ID, e.g. ID 2 gives 4.
-            weaponAOE = (int)Mathf.Pow(2, weaponID);
+            weaponAtk = (int)Mathf.Pow(2, weaponID);
         }
         else
         {
             // From level 1 the base doubles and scales linearly with level. ID 2 at level 3 gives
             // 2^3 * 3 = 24, so going from level 0 to level 1 already doubles the value.
-            weaponAOE = (int)Mathf.Pow(2, weaponID + 1) * weaponLv;
+            weaponAtk = (int)Mathf.Pow(2, weaponID + 1) * weaponLv;
         }
-        string weaponNormalPropertyString = "攻击 " + weaponAOE + "\n";
+        string weaponNormalPropertyString = "攻击 " + weaponAtk + "\n";
         weaponNormalPropertyString = weaponNormalPropertyString + weaponNormalProperty[weaponID];
         weaponNormalPropertyText.GetComponent<Text>().text = weaponNormalPropertyString;
     }
@@ -178,14 +178,14 @@ public class WeaponPropertyView : MonoBehaviour
         // Shows one trait per five levels, capped by how many codes the string holds. For example,
         // level 12 with a nine-character string gives min(2, 3) = 2, and the third code stays
         // hidden until level 15.
-        int weaponNum = Mathf.Min(weaponLv/5, _weaponProperty.Length/3);
+        int weaponPropertyNum = Mathf.Min(weaponLv/5, _weaponProperty.Length/3);
         // With no visible traits a placeholder text is shown instead. The loop below then does
         // nothing.
-        if (weaponNum == 0)
+        if (weaponPropertyNum == 0)
         {
             weaponRandomPropertyString = "无";
         }
-        for (int i = 0; i < weaponNum; i++)
+        for (int i = 0; i < weaponPropertyNum; i++)
         {
             // The newline is added before each trait except the first, so there is no trailing
             // newline.
