@@ -181,7 +181,7 @@ public class FightControl : MonoBehaviour
                     weaponPropertyItem = int.Parse(weaponProperty[i].Substring(3 * j + 2, 1));
                     if (weaponPropertyItem == 3) heroNum += 1;
                 }
-                //水平垂直十字概率加成
+                //旋风斩概率加成
                 else if (weaponPropertyItem == 11)
                 {
                     weaponPropertyItem = int.Parse(weaponProperty[i].Substring(3 * j + 2, 1));
@@ -189,7 +189,7 @@ public class FightControl : MonoBehaviour
                     else if (weaponPropertyItem == 2) skillRoundProb += 0.04f;
                     else if (weaponPropertyItem == 3) skillRoundProb += 0.06f;
                 }
-                //水平垂直十字伤害加成
+                //旋风斩伤害加成
                 else if (weaponPropertyItem == 12)
                 {
                     weaponPropertyItem = int.Parse(weaponProperty[i].Substring(3 * j + 2, 1));
@@ -197,7 +197,7 @@ public class FightControl : MonoBehaviour
                     else if (weaponPropertyItem == 2) skillRoundHurtMultiple += 2.0f;
                     else if (weaponPropertyItem == 3) skillRoundHurtMultiple += 3.0f;
                 }
-                //垂直十字范围加成
+                //旋风斩范围加成
                 else if (weaponPropertyItem == 13)
                 {
                     weaponPropertyItem = int.Parse(weaponProperty[i].Substring(3 * j + 2, 1));
@@ -205,7 +205,7 @@ public class FightControl : MonoBehaviour
                     else if (weaponPropertyItem == 2) skillRoundRangeMultiple += 0.2f;
                     else if (weaponPropertyItem == 3) skillRoundRangeMultiple += 0.3f;
                 }
-                //双对角线概率加成
+                //十字斩概率加成
                 else if (weaponPropertyItem == 21)
                 {
                     weaponPropertyItem = int.Parse(weaponProperty[i].Substring(3 * j + 2, 1));
@@ -213,7 +213,7 @@ public class FightControl : MonoBehaviour
                     else if (weaponPropertyItem == 2) skillRowColProb += 0.04f;
                     else if (weaponPropertyItem == 3) skillRowColProb += 0.06f;
                 }
-                //双对角线伤害加成
+                //十字斩伤害加成
                 else if (weaponPropertyItem == 22)
                 {
                     weaponPropertyItem = int.Parse(weaponProperty[i].Substring(3 * j + 2, 1));
@@ -221,7 +221,7 @@ public class FightControl : MonoBehaviour
                     else if (weaponPropertyItem == 2) skillRowColHurtMultiple += 2.0f;
                     else if (weaponPropertyItem == 3) skillRowColHurtMultiple += 3.0f;
                 }
-                //双对角线范围加成
+                //十字斩范围加成
                 else if (weaponPropertyItem == 23)
                 {
                     weaponPropertyItem = int.Parse(weaponProperty[i].Substring(3 * j + 2, 1));
@@ -277,7 +277,7 @@ public class FightControl : MonoBehaviour
                     else if (weaponPropertyItem == 2) skillColNum += 2;
                     else if (weaponPropertyItem == 3) skillColNum += 3;
                 }
-                //四向十字概率加成
+                //八方斩概率加成
                 else if (weaponPropertyItem == 51)
                 {
                     weaponPropertyItem = int.Parse(weaponProperty[i].Substring(3 * j + 2, 1));
@@ -285,7 +285,7 @@ public class FightControl : MonoBehaviour
                     else if (weaponPropertyItem == 2) skillXRowColProb += 0.04f;
                     else if (weaponPropertyItem == 3) skillXRowColProb += 0.06f;
                 }
-                //四向十字伤害加成
+                //八方斩伤害加成
                 else if (weaponPropertyItem == 52)
                 {
                     weaponPropertyItem = int.Parse(weaponProperty[i].Substring(3 * j + 2, 1));
@@ -293,7 +293,7 @@ public class FightControl : MonoBehaviour
                     else if (weaponPropertyItem == 2) skillXRowColHurtMultiple += 2.0f;
                     else if (weaponPropertyItem == 3) skillXRowColHurtMultiple += 3.0f;
                 }
-                //四向十字范围加成
+                //八方斩范围加成
                 else if (weaponPropertyItem == 53)
                 {
                     weaponPropertyItem = int.Parse(weaponProperty[i].Substring(3 * j + 2, 1));
