@@ -9,7 +9,6 @@ public class HurtShow : MonoBehaviour
     float nowTime = 0;
     float showTime = 0.5f;
     float speed = 150f;
-    Color hurtColor;
 
     void Start()
     {
